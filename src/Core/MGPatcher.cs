@@ -169,8 +169,8 @@ namespace MGPatcherClient.Core
                 }
                 // Only the standalone patcher persists the version, once per archive, so a later
                 // run starts after the last completed archive. The patches list must follow the
-                // order of Versions.
-                if (MGPatcherControllVersion.instance.isSeparateProgram) MGPatcherControllVersion.instance.SaveLastVersion(MGPatcherControllVersion.instance.Versions[indexPatch]);
+                // order of Versions; a direct update's one archive brings the last version.
+                if (MGPatcherControllVersion.instance.isSeparateProgram) MGPatcherControllVersion.instance.SaveLastVersion(MGPatcherControllVersion.instance.Versions[MGPatcherControllVersion.instance.directUpdate ? MGPatcherControllVersion.instance.Versions.Length - 1 : indexPatch]);
                 indexPatch++;
             }
             catch (Exception ex)
