@@ -30,7 +30,8 @@ controllVersion.isSeparateProgram = args.Length > 2 && args[2] == "standalone";
 MGPatcherUpdater updater = patcher.AddComponent<MGPatcherUpdater>();
 
 bool updateClicked = false, serverDown = false;
-controllVersion.UpgradeRequired.AddListener(() => updateClicked = true);
+string errorAtClick = null;
+controllVersion.UpgradeRequired.AddListener(() => { updateClicked = true; errorAtClick = texts["error"].text; });
 controllVersion.UpgradeRequired.AddListener(progressPatch.OnClickUpdate);
 controllVersion.UpgradeNotRequired.AddListener(progressPatch.OnClickPlay);
 updater.UpdateDone.AddListener(progressPatch.OnClickPlay);
@@ -48,7 +49,7 @@ for (bool end = false; ; Thread.Sleep(10))
     }
     if (end) break;
     // One more frame after the end, so that the last texts are shown.
-    end = !patcher || serverDown || (updateClicked && !string.IsNullOrEmpty(texts["error"].text));
+    end = !patcher || serverDown || (updateClicked && texts["error"].text != errorAtClick);
 }
 Console.WriteLine("scene: " + SceneManager.GetActiveScene().buildIndex);
 return patcher ? 1 : 0;
