@@ -43,7 +43,7 @@ for (bool end = false; ; Thread.Sleep(10))
     EngineLoop.RunFrame();
     foreach (var text in texts)
     {
-        if (text.Value.text == null || (shown.TryGetValue(text.Key, out string old) && old == text.Value.text)) continue;
+        if (text.Value.text == null || shown.GetValueOrDefault(text.Key) == text.Value.text) continue;
         shown[text.Key] = text.Value.text;
         Console.WriteLine(text.Key + ": " + text.Value.text);
     }

@@ -37,7 +37,7 @@ namespace MGPatcherClient.Tests
             Assert.Equal(versions, string.Join(" ", setup.controll.Versions));
             Assert.Equal(status, setup.status.text);
             Assert.Equal("Version " + current + "/1.2", setup.version.text);
-            Assert.Equal(new[] { "ServerAvailable", raised }, setup.raised.OrderBy(e => e.Length));
+            Assert.Equal(new[] { "ServerAvailable", raised }, setup.raised.OrderBy(e => e));
         }
 
         [Fact]
