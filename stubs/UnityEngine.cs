@@ -206,6 +206,11 @@ namespace UnityEngine
 
         public byte[] bytes { get { return data; } }
 
+        /// <summary>
+        /// The failure's message, or null when the download succeeded.
+        /// </summary>
+        public string error { get; private set; }
+
         async Task Download(string url)
         {
             try
@@ -213,6 +218,7 @@ namespace UnityEngine
                 using (HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
                 using (Stream body = await response.Content.ReadAsStreamAsync())
                 {
+                    if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
                     length = response.Content.Headers.ContentLength ?? -1;
                     MemoryStream memory = new MemoryStream();
                     byte[] buffer = new byte[81920];
@@ -228,6 +234,7 @@ namespace UnityEngine
             catch (Exception ex)
             {
                 Debug.LogError(ex);
+                error = ex.Message;
             }
             done = true;
         }

@@ -16,8 +16,8 @@ namespace MGPatcherClient.Core
             // NoCacheNoStore forces a fresh download, so a cached old version list is never used.
             HttpRequestCachePolicy noCachePolicy = new HttpRequestCachePolicy(HttpRequestCacheLevel.NoCacheNoStore);
             wr.CachePolicy = noCachePolicy;
-            StreamReader sr = new StreamReader(wr.GetResponse().GetResponseStream());
-            return sr.ReadToEnd();          
+            using (StreamReader sr = new StreamReader(wr.GetResponse().GetResponseStream()))
+                return sr.ReadToEnd();          
         }        
     }
 }

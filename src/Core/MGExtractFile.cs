@@ -24,7 +24,7 @@ namespace MGPatcherClient.Core
         public static string ExtractData(ZipFile zf, string entry_name)
         {
             ZipEntry ze = zf.GetEntry(entry_name.Replace(@"\", "/"));
-            Stream s = zf.GetInputStream(ze);
+            using Stream s = zf.GetInputStream(ze);
             byte[] b = new byte[ze.Size];
             s.Read(b, 0, b.Length);
             return Encoding.UTF8.GetString(b);
@@ -33,13 +33,13 @@ namespace MGPatcherClient.Core
         public static void ExtractFile(ZipFile zf, string entry_name, string filename, Action<float> callback)
         {
             ZipEntry ze = zf.GetEntry(entry_name.Replace(@"\", "/"));
-            Stream s = zf.GetInputStream(ze);                        
+            using Stream s = zf.GetInputStream(ze);                        
             // Creates missing parent folders first, so File.Create works for new nested paths.
             if (!Directory.Exists(Path.GetDirectoryName(filename))) Directory.CreateDirectory(Path.GetDirectoryName(filename));
             byte[] buffer = new byte[4096];
             // This is the fraction of the entry one 4096-byte buffer represents. For example, a
             // 40960-byte entry is 10 buffers, so tt = 0.1.
-            float tt = 1.0f / (ze.Size / buffer.Length);
+            float tt = 1.0f / ((float)ze.Size / buffer.Length);
             // File.Create overwrites any existing file at this path.
             using (FileStream strm = System.IO.File.Create(filename))
             {

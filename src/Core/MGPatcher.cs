@@ -59,7 +59,7 @@ namespace MGPatcherClient.Core
             try
             {     
                 FileStream fs = null;
-                using (fs = new FileStream(patches[0], FileMode.Open, FileAccess.Read))
+                using (fs = new FileStream(Path.Combine(appFolder, patches[0]), FileMode.Open, FileAccess.Read))
                 {
                     callback.Invoke(ClientLanguages.LanguageControll.language.Open + patches[0] + "...", 0.0f);
                     // This is a global SharpZipLib setting. It must be set before the ZipFile is
@@ -70,9 +70,9 @@ namespace MGPatcherClient.Core
                         List<MGFileEntry.FileEntry> entries = MGFileEntry.ParsePatchInfo(MGExtractFile.ExtractData(zf, "conf.txt"));
                         for (int i = 0; i < entries.Count; i++)
                         {
-                            // Percent done by entry index. For example, with 4 entries, entry 2
-                            // gives 50.
-                            int ii = (int)(100.0f / entries.Count * i);
+                            // Fraction done by entry index. For example, with 4 entries, entry 2
+                            // gives 0.5.
+                            float ii = 1.0f / entries.Count * i;
                             MGFileEntry.FileEntry entry = entries[i];
                             string appFile = Path.Combine(appFolder, entry.filename);
                             // Checked before any file operation. The first bad entry aborts the
@@ -121,7 +121,7 @@ namespace MGPatcherClient.Core
                                         using (FileStream tfs = File.Open(tmpFile, FileMode.Create))
                                         {
                                             DeltaStreamer ds = new DeltaStreamer(16 * 1024);
-                                            ds.Receive(MGExtractFile.ExtractStream(zf, entry.filename), _fs, tfs);
+                                            using (Stream es = MGExtractFile.ExtractStream(zf, entry.filename)) ds.Receive(es, _fs, tfs);
                                         }
                                     }
                                 }
@@ -141,7 +141,7 @@ namespace MGPatcherClient.Core
                                         using (FileStream tfs = File.Open(tmpFile, FileMode.Create))
                                         {
                                             DeltaStreamer ds = new DeltaStreamer(16 * 1024);
-                                            ds.Receive(MGExtractFile.ExtractStream(zf, entry.filename), _fs, tfs);                                            
+                                            using (Stream es = MGExtractFile.ExtractStream(zf, entry.filename)) ds.Receive(es, _fs, tfs);                                            
                                         }
                                     }
                                 }

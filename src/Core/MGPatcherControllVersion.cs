@@ -182,12 +182,12 @@ namespace MGPatcherClient.Core
         /// <summary>
         /// Versions becomes the server versions newer than currentVersion. With list [1.0, 1.1,
         /// 1.2] and current 1.1, it is [1.2] and an update is required. If current is 1.2, it is
-        /// empty and no update is required.
+        /// empty and no update is required. A current version not in the list gets the whole list.
         /// </summary>
         void CheckVersion(string versionsString)
         {
             string[] _versions = MGVersionControll.TranscriptVersions(versionsString);
-            int vIndex = 0;
+            int vIndex = -1;
             for (int i = 0; i < _versions.Length; i++)
             {
                 if (_versions[i] == currentVersion)

@@ -116,9 +116,8 @@ namespace MGPatcherClient.Core
                 {
                     var req = System.Net.WebRequest.Create(urls[urls.Count - 1]);
                     (req as System.Net.HttpWebRequest).Method = "HEAD";
-                    var resp = (req as System.Net.HttpWebRequest).GetResponse();
-
-                    file_size = (resp as System.Net.HttpWebResponse).ContentLength;
+                    using (var resp = (req as System.Net.HttpWebRequest).GetResponse())
+                        file_size = (resp as System.Net.HttpWebResponse).ContentLength;
                 }
                 catch
                 {
@@ -133,6 +132,12 @@ namespace MGPatcherClient.Core
                         yield return null;
                     }
 
+                    if (!string.IsNullOrEmpty(downloadFile.error))
+                    {
+                        ProgressPatch.instance.ErrorText(downloadFile.error);
+                        Error.Invoke();
+                        yield break;
+                    }
                     if (downloadFile.isDone)
                     {
                         Debug.Log(MGPatcherControllVersion.instance.PATH);
@@ -148,11 +153,21 @@ namespace MGPatcherClient.Core
                 else
                 {
 
-                    var request_ = System.Net.WebRequest.Create(urls[urls.Count - 1]) as System.Net.HttpWebRequest;
-                    var response_ = request_.GetResponse() as System.Net.HttpWebResponse;
+                    System.Net.HttpWebResponse response_;
+                    try
+                    {
+                        var request_ = System.Net.WebRequest.Create(urls[urls.Count - 1]) as System.Net.HttpWebRequest;
+                        response_ = request_.GetResponse() as System.Net.HttpWebResponse;
+                    }
+                    catch (Exception ex)
+                    {
+                        ProgressPatch.instance.ErrorText(ex);
+                        Error.Invoke();
+                        yield break;
+                    }
 
                     using (var inputStream = response_.GetResponseStream())
-                    using (var outputStream = File.OpenWrite(MGUtils.PathCombine(MGPatcherControllVersion.instance.PATH, Path.GetFileName(urls[urls.Count - 1]))))
+                    using (var outputStream = File.Create(MGUtils.PathCombine(MGPatcherControllVersion.instance.PATH, Path.GetFileName(urls[urls.Count - 1]))))
                     {
                         var buffer = new byte[1024 * 1024 * 16];
                         int bytesRead;
@@ -227,7 +242,7 @@ namespace MGPatcherClient.Core
                 ProgressPatch.instance.SetVersion(MGPatcherControllVersion.instance.LastVersion, MGPatcherControllVersion.instance.LastVersion);
                 foreach (string patchName in patches)
                 {
-                    File.Delete(patchName);
+                    File.Delete(MGUtils.PathCombine(MGPatcherControllVersion.instance.PATH, patchName));
                 }
                 UpdateDone.Invoke();
             }

@@ -25,7 +25,7 @@ namespace MGPatcherClient.Core
             if (bytes > 0)
                 i = Convert.ToInt32(Math.Floor(Math.Log(bytes, 1024)));
             double readable = Math.Round((bytes / Math.Pow(1024, i)), 2);
-            return string.Format("{0:#.00}", readable) + " " + Suffix[i];
+            return string.Format("{0:0.00}", readable) + " " + Suffix[i];
         }
     }
 }

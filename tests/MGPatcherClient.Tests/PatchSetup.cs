@@ -100,6 +100,7 @@ namespace MGPatcherClient.Tests
             controll.UpgradeRequired.AddListener(() => raised.Add("UpgradeRequired"));
             controll.UpgradeNotRequired.AddListener(() => raised.Add("UpgradeNotRequired"));
             updater.UpdateDone.AddListener(() => raised.Add("UpdateDone"));
+            updater.Error.AddListener(() => raised.Add("Error"));
             RunUntil(() => raised.Contains("UpgradeRequired") || raised.Contains("UpgradeNotRequired") || raised.Contains("ServerNotAvailable"));
         }
 

@@ -129,6 +129,7 @@ namespace MGPatcherClient.Tests
         [InlineData("old MD5 differs", "ERROR: Invalid patch file")]
         [InlineData("new MD5 differs", "ERROR: Program broke game")]
         [InlineData("path leaves the game folder", "ERROR: Invalid patch file")]
+        [InlineData("archive missing on the server", "ERROR: System.Net.WebException")]
         public void BadEntryStopsThePatchWithItsError(string fault, string error)
         {
             using PatchSetup setup = new PatchSetup("1.0&1.1");
@@ -137,10 +138,12 @@ namespace MGPatcherClient.Tests
                 : fault == "new MD5 differs" ? Modified(original, original)
                 : "Added|..\\outside.bin|" + PatchSetup.MD5Of(level) + "\n";
             setup.Archive("My_Game_1_0_1_1.zip", conf, ("data.bin", delta), ("../outside.bin", level));
+            if (fault == "archive missing on the server") File.Delete(Path.Combine(setup.server, "My_Game_1_0_1_1.zip"));
             setup.Start("1.0");
             setup.Update();
             Assert.StartsWith(error, setup.error.text);
             Assert.DoesNotContain("UpdateDone", setup.raised);
+            Assert.Equal(fault == "archive missing on the server", setup.raised.Contains("Error"));
             Assert.False(File.Exists(Path.Combine(setup.game, "..", "outside.bin")));
             if (fault == "old MD5 differs") Assert.Equal(original, File.ReadAllBytes(setup.GameFile("data.bin")));
         }
@@ -178,7 +181,7 @@ namespace MGPatcherClient.Tests
             Assert.Equal("http://h/p/a.zip", MGUtils.PathCombine("http://h/p", "a.zip"));
             Assert.Equal("http://h/p/a.zip", MGUtils.PathCombine("http://h/p/", "/a.zip"));
             Assert.Equal("a.zip", MGUtils.PathCombine("", "a.zip"));
-            Assert.Equal(".00 B", MGUtils.HumanReadableSizeFormat(0));
+            Assert.Equal("0.00 B", MGUtils.HumanReadableSizeFormat(0));
             Assert.Equal("1.50 KB", MGUtils.HumanReadableSizeFormat(1536));
             Assert.Equal("3.00 MB", MGUtils.HumanReadableSizeFormat(3 * 1024 * 1024));
         }
