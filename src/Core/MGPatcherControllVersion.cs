@@ -194,7 +194,6 @@ namespace MGPatcherClient.Core
                 {
                     vIndex = i;
                 }
-                else { if (_versions.Length == 1) vIndex = -1; }
             }
             // "start_version" always gets the full list.
             if (vIndex != -1 && currentVersion != "start_version")
