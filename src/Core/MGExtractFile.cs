@@ -38,15 +38,15 @@ namespace MGPatcherClient.Core
             if (!Directory.Exists(Path.GetDirectoryName(filename))) Directory.CreateDirectory(Path.GetDirectoryName(filename));
             byte[] buffer = new byte[4096];
             // This is the fraction of the entry one 4096-byte buffer represents. For example, a
-            // 40960-byte entry is 10 buffers, so tt = 0.1.
-            float tt = 1.0f / ((float)ze.Size / buffer.Length);
+            // 40960-byte entry is 10 buffers, so bufferFraction = 0.1.
+            float bufferFraction = 1.0f / ((float)ze.Size / buffer.Length);
             // File.Create overwrites any existing file at this path.
             using (FileStream strm = System.IO.File.Create(filename))
             {
                 StreamUtils.Copy(s, strm, buffer, (_prog) =>
                 {
                     callback.Invoke(_prog);
-                }, tt);
+                }, bufferFraction);
             }
         }
     }

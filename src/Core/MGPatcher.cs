@@ -72,7 +72,7 @@ namespace MGPatcherClient.Core
                         {
                             // Fraction done by entry index. For example, with 4 entries, entry 2
                             // gives 0.5.
-                            float ii = 1.0f / entries.Count * i;
+                            float entryProgress = 1.0f / entries.Count * i;
                             MGFileEntry.FileEntry entry = entries[i];
                             string appFile = Path.Combine(appFolder, entry.filename);
                             // Checked before any file operation. The first bad entry aborts the
@@ -84,7 +84,7 @@ namespace MGPatcherClient.Core
                             }
                             if (entry.entryType == MGFileEntry.FileEntry.EntryType.Removed)
                             {
-                                callback.Invoke(ClientLanguages.LanguageControll.language.Removing + entry.filename + "...", ii);
+                                callback.Invoke(ClientLanguages.LanguageControll.language.Removing + entry.filename + "...", entryProgress);
 
                                 // Removing a file that is already absent is a no-op.
                                 if (File.Exists(appFile)) File.Delete(appFile);
@@ -92,7 +92,7 @@ namespace MGPatcherClient.Core
                             }
                             if (entry.entryType == MGFileEntry.FileEntry.EntryType.Added)
                             {
-                                callback.Invoke(ClientLanguages.LanguageControll.language.Add + entry.filename + "...", ii);
+                                callback.Invoke(ClientLanguages.LanguageControll.language.Add + entry.filename + "...", entryProgress);
                                 MGExtractFile.ExtractFile(zf, entry.filename, appFile, (progress) =>
                                 {
                                     callback.Invoke(ClientLanguages.LanguageControll.language.ExtractFile + entry.filename + "...", progress);
@@ -116,12 +116,12 @@ namespace MGPatcherClient.Core
                                 // the delta base during reconstruction.
                                 try
                                 {
-                                    using (var _fs = File.Open(appFile, FileMode.Open))
+                                    using (var originalStream = File.Open(appFile, FileMode.Open))
                                     {
                                         using (FileStream tfs = File.Open(tmpFile, FileMode.Create))
                                         {
                                             DeltaStreamer ds = new DeltaStreamer(16 * 1024);
-                                            using (Stream es = MGExtractFile.ExtractStream(zf, entry.filename)) ds.Receive(es, _fs, tfs);
+                                            using (Stream es = MGExtractFile.ExtractStream(zf, entry.filename)) ds.Receive(es, originalStream, tfs);
                                         }
                                     }
                                 }
@@ -136,16 +136,16 @@ namespace MGPatcherClient.Core
 
                                     }
 
-                                    using (FileStream _fs = new FileStream(appFile, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                                    using (FileStream originalStream = new FileStream(appFile, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
                                     {
                                         using (FileStream tfs = File.Open(tmpFile, FileMode.Create))
                                         {
                                             DeltaStreamer ds = new DeltaStreamer(16 * 1024);
-                                            using (Stream es = MGExtractFile.ExtractStream(zf, entry.filename)) ds.Receive(es, _fs, tfs);                                            
+                                            using (Stream es = MGExtractFile.ExtractStream(zf, entry.filename)) ds.Receive(es, originalStream, tfs);                                            
                                         }
                                     }
                                 }
-                                callback.Invoke(ClientLanguages.LanguageControll.language.Modifing + entry.filename + "...", ii);
+                                callback.Invoke(ClientLanguages.LanguageControll.language.Modifing + entry.filename + "...", entryProgress);
                                 // rewrite file 
                                 File.Copy(tmpFile, appFile, true);
                                 //delete temp file
@@ -156,7 +156,7 @@ namespace MGPatcherClient.Core
                             if (entry.entryType == MGFileEntry.FileEntry.EntryType.Added || entry.entryType == MGFileEntry.FileEntry.EntryType.Modified)
                             {
                                 // check thefile's hash sum
-                                callback.Invoke(ClientLanguages.LanguageControll.language.Checking + entry.filename + "...", ii);
+                                callback.Invoke(ClientLanguages.LanguageControll.language.Checking + entry.filename + "...", entryProgress);
                                 string newMD5 = MGFileEntry.GetMD5HashFromFile(appFile);
                                 if (entry.newMD5 != newMD5)
                                 {

@@ -186,11 +186,11 @@ namespace MGPatcherClient.Core
         /// </summary>
         void CheckVersion(string versionsString)
         {
-            string[] _versions = MGVersionControll.TranscriptVersions(versionsString);
+            string[] serverVersions = MGVersionControll.TranscriptVersions(versionsString);
             int vIndex = -1;
-            for (int i = 0; i < _versions.Length; i++)
+            for (int i = 0; i < serverVersions.Length; i++)
             {
-                if (_versions[i] == currentVersion)
+                if (serverVersions[i] == currentVersion)
                 {
                     vIndex = i;
                 }
@@ -198,17 +198,17 @@ namespace MGPatcherClient.Core
             // "start_version" always gets the full list.
             if (vIndex != -1 && currentVersion != "start_version")
             {
-                if (_versions.Length!=0) versions = new string[_versions.Length - vIndex - 1];
+                if (serverVersions.Length!=0) versions = new string[serverVersions.Length - vIndex - 1];
                 int v = 0;
-                for (int i = (vIndex + 1); i < _versions.Length; i++)
+                for (int i = (vIndex + 1); i < serverVersions.Length; i++)
                 {
-                    versions[v] = _versions[i];
+                    versions[v] = serverVersions[i];
                     v++;
                 }
             }
             else
             {
-                versions = _versions;
+                versions = serverVersions;
             }
             if (versions.Length != 0)
             {

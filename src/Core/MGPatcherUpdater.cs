@@ -82,9 +82,9 @@ namespace MGPatcherClient.Core
             {
                 urls = new string[1];
                 patches = new string[1];
-                    string SFN = MGPatcherControllVersion.instance.gameName.Replace(' ', '_') + string.Format("_{0}_{1}" + MGPatcherControllVersion.instance.formatPatchName, currVer.Replace('.', '_'), MGPatcherControllVersion.instance.Versions[MGPatcherControllVersion.instance.Versions.Length - 1].Replace('.', '_'));
-                    patches[0] = SFN;
-                    urls[0] = MGUtils.PathCombine(MGPatcherControllVersion.instance.patchesUrl, SFN);
+                    string patchName = MGPatcherControllVersion.instance.gameName.Replace(' ', '_') + string.Format("_{0}_{1}" + MGPatcherControllVersion.instance.formatPatchName, currVer.Replace('.', '_'), MGPatcherControllVersion.instance.Versions[MGPatcherControllVersion.instance.Versions.Length - 1].Replace('.', '_'));
+                    patches[0] = patchName;
+                    urls[0] = MGUtils.PathCombine(MGPatcherControllVersion.instance.patchesUrl, patchName);
             }
             else
             {
@@ -92,9 +92,9 @@ namespace MGPatcherClient.Core
                 patches = new string[urls.Length];
                 for (int i = 0; i < urls.Length; i++)
                 {
-                    string SFN = MGPatcherControllVersion.instance.gameName.Replace(' ', '_') + string.Format("_{0}_{1}" + MGPatcherControllVersion.instance.formatPatchName, currVer.Replace('.', '_'), MGPatcherControllVersion.instance.Versions[i].Replace('.', '_'));
-                    patches[i] = SFN;
-                    urls[i] = MGUtils.PathCombine(MGPatcherControllVersion.instance.patchesUrl, SFN);
+                    string patchName = MGPatcherControllVersion.instance.gameName.Replace(' ', '_') + string.Format("_{0}_{1}" + MGPatcherControllVersion.instance.formatPatchName, currVer.Replace('.', '_'), MGPatcherControllVersion.instance.Versions[i].Replace('.', '_'));
+                    patches[i] = patchName;
+                    urls[i] = MGUtils.PathCombine(MGPatcherControllVersion.instance.patchesUrl, patchName);
                     currVer = MGPatcherControllVersion.instance.Versions[i];
                 }
             }
@@ -153,11 +153,11 @@ namespace MGPatcherClient.Core
                 else
                 {
 
-                    System.Net.HttpWebResponse response_;
+                    System.Net.HttpWebResponse response;
                     try
                     {
-                        var request_ = System.Net.WebRequest.Create(urls[urls.Count - 1]) as System.Net.HttpWebRequest;
-                        response_ = request_.GetResponse() as System.Net.HttpWebResponse;
+                        var request = System.Net.WebRequest.Create(urls[urls.Count - 1]) as System.Net.HttpWebRequest;
+                        response = request.GetResponse() as System.Net.HttpWebResponse;
                     }
                     catch (Exception ex)
                     {
@@ -166,7 +166,7 @@ namespace MGPatcherClient.Core
                         yield break;
                     }
 
-                    using (var inputStream = response_.GetResponseStream())
+                    using (var inputStream = response.GetResponseStream())
                     using (var outputStream = File.Create(MGUtils.PathCombine(MGPatcherControllVersion.instance.PATH, Path.GetFileName(urls[urls.Count - 1]))))
                     {
                         var buffer = new byte[1024 * 1024 * 16];
@@ -183,7 +183,7 @@ namespace MGPatcherClient.Core
                             outputStream.Write(buffer, 0, bytesRead);
                             downloadBytes += bytesRead;
                             callback.Invoke(MGPatcherClient.ClientLanguages.LanguageControll.language.DownloadingFile + "[" + MGUtils.HumanReadableSizeFormat(downloadBytes) + "]", fakeProgress);
-                            if (bytesRead == 0 &&  (int)response_.StatusCode == 200)
+                            if (bytesRead == 0 &&  (int)response.StatusCode == 200)
                             {
                                 urls.RemoveAt(urls.Count - 1);
                             }

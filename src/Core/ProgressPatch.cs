@@ -51,10 +51,10 @@ namespace MGPatcherClient.Core
             Error = "ERROR: " + mess.ToString();
         }
 
-        public void SetVersion(string cV, string lV)
+        public void SetVersion(string currentVersion, string lastVersion)
         {
-            CurrentVersion = cV;
-            LastVersion = lV;
+            CurrentVersion = currentVersion;
+            LastVersion = lastVersion;
         }
 
         public void ProgressBar(float progress)
