@@ -14,8 +14,7 @@ namespace MGPatcherClient.Core
         {
             WebRequest wr = WebRequest.Create(url);
             // NoCacheNoStore forces a fresh download, so a cached old version list is never used.
-            HttpRequestCachePolicy noCachePolicy = new HttpRequestCachePolicy(HttpRequestCacheLevel.NoCacheNoStore);
-            wr.CachePolicy = noCachePolicy;
+            wr.CachePolicy = new HttpRequestCachePolicy(HttpRequestCacheLevel.NoCacheNoStore);
             using (StreamReader sr = new StreamReader(wr.GetResponse().GetResponseStream()))
                 return sr.ReadToEnd();          
         }        

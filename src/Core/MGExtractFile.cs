@@ -41,12 +41,9 @@ namespace MGPatcherClient.Core
             // 40960-byte entry is 10 buffers, so bufferFraction = 0.1.
             float bufferFraction = 1.0f / ((float)ze.Size / buffer.Length);
             // File.Create overwrites any existing file at this path.
-            using (FileStream strm = System.IO.File.Create(filename))
+            using (FileStream strm = File.Create(filename))
             {
-                StreamUtils.Copy(s, strm, buffer, (_prog) =>
-                {
-                    callback.Invoke(_prog);
-                }, bufferFraction);
+                StreamUtils.Copy(s, strm, buffer, callback, bufferFraction);
             }
         }
     }

@@ -24,10 +24,7 @@ namespace MGPatcherClient.Core
         {
             // The language is read here, on the calling thread, before the worker starts.
             language = ProgressPatch.instance.language;
-            Thread patchProc = new Thread(() => PatchProcess(patches, appFolder, (status, progress) =>
-            {
-                callback.Invoke(status, progress);
-            }));
+            Thread patchProc = new Thread(() => PatchProcess(patches, appFolder, callback));
             patchProc.Start();            
         }
 
@@ -58,8 +55,7 @@ namespace MGPatcherClient.Core
         {
             try
             {     
-                FileStream fs = null;
-                using (fs = new FileStream(Path.Combine(appFolder, patches[0]), FileMode.Open, FileAccess.Read))
+                using (FileStream fs = new FileStream(Path.Combine(appFolder, patches[0]), FileMode.Open, FileAccess.Read))
                 {
                     callback.Invoke(ClientLanguages.LanguageControll.language.Open + patches[0] + "...", 0.0f);
                     // This is a global SharpZipLib setting. It must be set before the ZipFile is
@@ -181,10 +177,7 @@ namespace MGPatcherClient.Core
             }
             // Reached only after the archive fully succeeded.
             patches.RemoveAt(0);
-            if (patches.Count != 0) PatchProcess(patches, appFolder, (status, progress) =>
-            {
-                callback.Invoke(status, progress);                              
-            }); else
+            if (patches.Count != 0) PatchProcess(patches, appFolder, callback); else
             {                
                 callback.Invoke(ClientLanguages.LanguageControll.language.UpdateDone, 1.0f);
                 // Flag polled by the updater. The final callback reports 1.0f.

@@ -68,7 +68,7 @@ namespace MGPatcherClient.Core
             Resources.UnloadUnusedAssets();
             // Replaces the process-wide callback, so it applies to every WebRequest made
             // afterwards.
-            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(MyRemoteCertificateValidationCallback);
+            ServicePointManager.ServerCertificateValidationCallback = MyRemoteCertificateValidationCallback;
         }
         /// <summary>
         /// Virtual so subclasses can change the root. By default it is the folder containing the
@@ -113,7 +113,7 @@ namespace MGPatcherClient.Core
         {
             language = ProgressPatch.instance.language;
             ProgressPatch.instance.StatusUpdate(ClientLanguages.LanguageControll.language.CheckVersion + "...");                                                                 
-            Thread bgrVersionCheck = new Thread(new ThreadStart(StartProcess));
+            Thread bgrVersionCheck = new Thread(StartProcess);
             bgrVersionCheck.Start();                                           
         }
 
@@ -233,7 +233,7 @@ namespace MGPatcherClient.Core
         }
         public void LoadGameScene()
         {
-            UnityEngine.SceneManagement.SceneManager.LoadScene(indexStartScene);
+            SceneManager.LoadScene(indexStartScene);
             // Removes this object, which DontDestroyOnLoad kept across loads, once the game scene
             // loads.
             DestroyImmediate(gameObject);

@@ -114,10 +114,10 @@ namespace MGPatcherClient.Core
 
                 try
                 {
-                    var req = System.Net.WebRequest.Create(urls[urls.Count - 1]);
-                    (req as System.Net.HttpWebRequest).Method = "HEAD";
-                    using (var resp = (req as System.Net.HttpWebRequest).GetResponse())
-                        file_size = (resp as System.Net.HttpWebResponse).ContentLength;
+                    var req = System.Net.WebRequest.Create(urls[urls.Count - 1]) as System.Net.HttpWebRequest;
+                    req.Method = "HEAD";
+                    using (var resp = req.GetResponse())
+                        file_size = resp.ContentLength;
                 }
                 catch
                 {
@@ -183,7 +183,7 @@ namespace MGPatcherClient.Core
                             outputStream.Write(buffer, 0, bytesRead);
                             downloadBytes += bytesRead;
                             callback.Invoke(MGPatcherClient.ClientLanguages.LanguageControll.language.DownloadingFile + "[" + MGUtils.HumanReadableSizeFormat(downloadBytes) + "]", fakeProgress);
-                            if (bytesRead == 0 &&  (int)response.StatusCode == 200)
+                            if (bytesRead == 0 &&  response.StatusCode == System.Net.HttpStatusCode.OK)
                             {
                                 urls.RemoveAt(urls.Count - 1);
                             }
